@@ -357,9 +357,9 @@ public class ChoiceHandler : Handler
                 StoryObject recentObject = storyManager.storyHolder.GetRecent(choice.applicableTypes[0]);
                 if (recentObject == null)
                 {
-                    // With no recent object, the check compares against lowercase "false", not the
-                    // "False" text that bool.ToString gives elsewhere.
-                    return ("false" == choice.requirement);
+                    // With no recent object, the check compares against "False", the text that
+                    // bool.ToString gives elsewhere.
+                    return ("False" == choice.requirement);
                 }
                 return (recentObject.retired.ToString() == choice.requirement);
             case "EXIST":

@@ -124,7 +124,7 @@ public class JSONParser : MonoBehaviour
 
     // Given an object label, inject its JSON data into a StoryObject and return it.
     ///  <param name="label"> A string that is the name of the object to be read</param>
-    StoryObject DefineStoryObject(string label)
+    public StoryObject DefineStoryObject(string label)
     {
         StoryObject storyObject = new StoryObject();
         JSONNode obj = storyObjectData[label];
@@ -137,13 +137,17 @@ public class JSONParser : MonoBehaviour
         if (obj["Power"] != null)
         {
             // Random.Range with ints excludes the top value, so for a Power array of 4 the range
-            // is 0 to 2 and the last entry is never applied.
-            int range = UnityEngine.Random.Range(0, obj["Power"].Count - 1);
+            // is 0 to 3 and every entry can be applied.
+            int range = UnityEngine.Random.Range(0, obj["Power"].Count);
             // Starting power is set once for each entry up to range, so a later value overwrites
             // an earlier one.
             for (int i = 0; i <= range; i++)
                 storyObject.SetStartingPower(obj["Power"][i]);
         }
+
+        // A named object's name is a phrase of its label's type, rolled from the names file.
+        if (storyObject.named)
+            storyObject.name = new Phrase().Roll(nameData, label);
         return storyObject;
     }
 
@@ -162,9 +166,9 @@ public class JSONParser : MonoBehaviour
             i++;
         }
 
-        // As with the int range above, the last option is never picked; with a single option the
-        // range is (0, 0), which returns 0.
-        field.chosenPrompt = field.options[UnityEngine.Random.Range(0, field.options.Length - 1)];
+        // As with the int range above, any option can be picked; with a single option the range
+        // is (0, 1), which returns 0.
+        field.chosenPrompt = field.options[UnityEngine.Random.Range(0, field.options.Length)];
 
         return field;
     }

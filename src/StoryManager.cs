@@ -39,7 +39,7 @@ public class StoryManager : MonoBehaviour {
     /// <summary>
     /// Index into bookmarks for Tab. A value of -1 means the next Tab goes to the first bookmark.
     /// </summary>
-    private int currentBookmark = 0;
+    private int currentBookmark = -1;
 
     // Temporary UI
     public GameObject objectCard;
@@ -693,13 +693,13 @@ public class StoryManager : MonoBehaviour {
         while (true) {
             yield return new WaitForSeconds(SCROLL_WAIT_INTERVAL);
             if (upwards) {
-                scrollRect.verticalNormalizedPosition -= scrollSpeed;
-            } else {
                 scrollRect.verticalNormalizedPosition += scrollSpeed;
+            } else {
+                scrollRect.verticalNormalizedPosition -= scrollSpeed;
             }
             
-            if ((upwards && scrollRect.verticalNormalizedPosition <= destination) 
-                || (!upwards && scrollRect.verticalNormalizedPosition >= destination)) {
+            if ((upwards && scrollRect.verticalNormalizedPosition >= destination) 
+                || (!upwards && scrollRect.verticalNormalizedPosition <= destination)) {
 
                 // Snaps to the destination so any overshoot on the last step is removed.
                 scrollRect.verticalNormalizedPosition = (float)destination;

@@ -1,0 +1,26 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Ends a passage: Continue hands back to the passage's handler, and Reroll, shown only when
+/// rerolls are enabled, rolls the passage again. Either one hides the passage end.
+/// </summary>
+public class PassageEndHandler : MonoBehaviour
+{
+    public void Init(Handler handler)
+    {
+        StoryManager storyManager = FindObjectOfType<StoryManager>();
+
+        Transform reroll = transform.Find("Reroll");
+        reroll.gameObject.SetActive(storyManager.gameManager.gameSettings.rerollsEnabled);
+        reroll.GetComponent<Button>().onClick.AddListener(() => Close(storyManager.RepeatScene));
+
+        transform.Find("Continue").GetComponent<Button>().onClick.AddListener(() => Close(handler.ReturnStory));
+    }
+
+    void Close(System.Action next)
+    {
+        gameObject.SetActive(false);
+        next();
+    }
+}
