@@ -12,7 +12,9 @@ public class JobTests : GameTest
     {
         Assert.Contains("New Story [button]", Screen);
         Assert.Contains("Load Story [off]", Screen);
-        Assert.Contains("Playing blank", log.ToString());
+        Assert.Single(log.ToString().Split('\n'), line => line == "Playing blank");
+        Do("wait 30");
+        Assert.Equal(2, log.ToString().Split('\n').Count(line => line == "Playing blank"));
     }
 
     [Fact]
