@@ -58,13 +58,9 @@ public class Passage : Recordable
         if (choices != null && choices.Length > 0)
         {
             html += "\n<ul>";
+            // After the draw, choices holds exactly the offered ones, drawn or always active.
             foreach (Choice choice in choices)
             {
-                if (!choice.active)
-                {
-                    continue;
-                }
-
                 if (choice.label == chosenChoice.label)
                 {
                     html += "\n<li><b>" + choice.label + " [CHOSEN]</b></li>";

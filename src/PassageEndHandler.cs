@@ -3,7 +3,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Ends a passage: Continue hands back to the passage's handler, and Reroll, shown only when
-/// rerolls are enabled, rolls the passage again. Either one hides the passage end.
+/// rerolls are enabled, replaces the passage: its card and this passage end go, and the passage is
+/// rolled again. Continue hides the passage end.
 /// </summary>
 public class PassageEndHandler : MonoBehaviour
 {
@@ -13,7 +14,12 @@ public class PassageEndHandler : MonoBehaviour
 
         Transform reroll = transform.Find("Reroll");
         reroll.gameObject.SetActive(storyManager.gameManager.gameSettings.rerollsEnabled);
-        reroll.GetComponent<Button>().onClick.AddListener(() => Close(storyManager.RepeatScene));
+        reroll.GetComponent<Button>().onClick.AddListener(() =>
+        {
+            Destroy(handler.gameObject);
+            Destroy(gameObject);
+            storyManager.RepeatScene();
+        });
 
         transform.Find("Continue").GetComponent<Button>().onClick.AddListener(() => Close(handler.ReturnStory));
     }

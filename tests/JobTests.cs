@@ -71,8 +71,8 @@ public class JobTests : GameTest
     [Fact]
     public void RerollRollsTheDefinitionAgainOnlyWhileEnabled()
     {
-        Do("click New Story", "click Continue", "click Reroll");
-        Assert.Equal(2, Screen.Split('\n').Count(line => line.Trim() == "Label \"Hero\""));
+        Do("click New Story", "click Continue", "click Reroll", "click Reroll");
+        Assert.Single(Screen.Split('\n'), line => line.Trim() == "Label \"Hero\"");
         Assert.Empty(Holder.storyObjects);
         Settings.rerollsEnabled = false;
         Do("click Continue");
@@ -192,7 +192,9 @@ public class JobTests : GameTest
     public void TheEndExportsTheStoryAsHtmlAndALoadShowsItAgain()
     {
         PlayToTheChoice();
-        Do("click Take the road", "click Continue", "click Continue");
+        Passage crossroads = Holder.currentPassage;
+        Choice drawn = crossroads.choices.First(choice => !choice.active);
+        Do("click " + drawn.label, "click Continue", "click Continue");
         Assert.Equal("END", Holder.blockKey);
         string file = Assert.Single(Directory.GetFiles(Path.Combine(home, "Documents", StoryManager.export_dir)));
         Assert.Contains("Path \"" + file + "\"", Screen);
@@ -202,7 +204,8 @@ public class JobTests : GameTest
         {
             Assert.Contains(recordable.ToHtml(), html);
         }
-        Assert.Contains("<b>Take the road [CHOSEN]</b>", html);
+        Assert.All(crossroads.choices, choice => Assert.Contains(choice.label, html));
+        Assert.Contains("<b>" + drawn.label + " [CHOSEN]</b>", html);
         Assert.Contains("<h1>Homecoming</h1>", html);
 
         Start();
