@@ -2,9 +2,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Ends a passage: Continue hands back to the passage's handler, and Reroll, shown only when
-/// rerolls are enabled, replaces the passage: its card and this passage end go, and the passage is
-/// rolled again. Continue hides the passage end.
+/// Ends a passage: Continue hides the passage end and hands back to the passage's handler, and
+/// Reroll, shown only when rerolls are enabled, replaces the passage: its card and this passage end
+/// go, and the passage is rolled again.
 /// </summary>
 public class PassageEndHandler : MonoBehaviour
 {
@@ -21,12 +21,10 @@ public class PassageEndHandler : MonoBehaviour
             storyManager.RepeatScene();
         });
 
-        transform.Find("Continue").GetComponent<Button>().onClick.AddListener(() => Close(handler.ReturnStory));
-    }
-
-    void Close(System.Action next)
-    {
-        gameObject.SetActive(false);
-        next();
+        transform.Find("Continue").GetComponent<Button>().onClick.AddListener(() =>
+        {
+            gameObject.SetActive(false);
+            handler.ReturnStory();
+        });
     }
 }
