@@ -44,7 +44,7 @@ public class Choice : Recordable
 
         return string.Concat(new string[]
         {
-                text, "\nfunction: ", function, "\nrequirement: ", requirement, "\nselector: ", selector, "\napplicableTypes: ", applicableTypes.ToString(), "\nmodifierName: ", modifierName, "\nmodifierOperation: ", modifierOperation
+                text, "\nfunction: ", function, "\nrequirement: ", requirement, "\nselector: ", selector, "\napplicableTypes: ", (applicableTypes != null ? string.Join(", ", applicableTypes) : "null"), "\nmodifierName: ", modifierName, "\nmodifierOperation: ", modifierOperation
         });
     }
 

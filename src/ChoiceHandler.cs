@@ -193,9 +193,8 @@ public class ChoiceHandler : Handler
             }
         }
 
-        // The array is sized by choiceCount, which matches the dictionary only while labels are
-        // unique.
-        activeChoices = new Choice[choiceCount];
+        // The array is sized by the dictionary, so choices sharing a label leave no empty slot.
+        activeChoices = new Choice[choices.Count];
 
         // now let's iterate through the dictionary
         int i_ = 0;

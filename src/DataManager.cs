@@ -50,8 +50,14 @@ public static class DataManager
 
         FileStream saveFile = File.Create(path);
 
-        formatter.Serialize(saveFile, storyHolder);
-        saveFile.Close();
+        try
+        {
+            formatter.Serialize(saveFile, storyHolder);
+        }
+        finally
+        {
+            saveFile.Close();
+        }
     }
 
     public static StoryHolder LoadStory()

@@ -17,7 +17,7 @@ public class EpiloguePassage : Passage
     public override string ToHtml()
     {
         string text = "<h3>" + label + "</h3>";
-        text = text + "</h3>\n<p>" + Reformat(this.text) + "</p>";
+        text = text + "\n<p>" + Reformat(this.text) + "</p>";
         return text;
     }
 }

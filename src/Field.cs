@@ -20,7 +20,8 @@ public class Field : Recordable
 
     public void UpdatePrompt(Prompt prompt)
     {
-        oldPrompts.Add(chosenPrompt);
+        if (chosenPrompt != null)
+            oldPrompts.Add(chosenPrompt);
         chosenPrompt = prompt;
     }
 
@@ -49,7 +50,7 @@ public class Field : Recordable
         string fields = string.Empty;
         foreach (Prompt oldPrompt in oldPrompts)
         {
-            fields += "OLD PROMPT: " + name + ": " + (chosenPrompt.ToString()) + "\n";
+            fields += "OLD PROMPT: " + name + ": " + (oldPrompt.ToString()) + "\n";
         }
 
         if (chosenPrompt != null)
@@ -91,8 +92,10 @@ public class Field : Recordable
         {
             fieldCopy.options[i] = options[i];
         }
-        fieldCopy.chosenPrompt = chosenPrompt.Copy();
+        fieldCopy.chosenPrompt = chosenPrompt != null ? chosenPrompt.Copy() : null;
         fieldCopy.mandatory = mandatory;
+        fieldCopy.primaryField = primaryField;
+        fieldCopy.oldPrompts = new List<Prompt>(oldPrompts);
         return fieldCopy;
     }
 }

@@ -48,7 +48,7 @@ public abstract class Handler : MonoBehaviour
 
     public virtual void Init(bool newCard, Passage myPassage, Recordable recordable)
     {
-        Init(newCard, passage);
+        Init(newCard, myPassage);
     }
 
     protected void AddListeners(GameObject gameObject)

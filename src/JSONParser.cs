@@ -24,17 +24,17 @@ public class JSONParser : MonoBehaviour
         if (Application.platform == RuntimePlatform.WebGLPlayer)
         {
             string filePathWebGL = Path.Combine(Application.streamingAssetsPath, filename);
-            WWW www = new WWW(filePathWebGL);
+            using WWW www = new WWW(filePathWebGL);
             while (!www.isDone) { }
             return JSON.Parse(www.text);
         }
 
         string filePath = Path.Combine("file://" + Application.dataPath, "StreamingAssets");
         filePath = Path.Combine(filePath, filename);
-        WWW conn = new WWW(filePath);
+        using WWW conn = new WWW(filePath);
         
-        // The text is read without waiting for isDone, so parsing relies on a local file request
-        // finishing at once.
+        // The text is read once the request is done, so the whole file is parsed.
+        while (!conn.isDone) { }
         return JSON.Parse(conn.text);
     }
 

@@ -61,7 +61,7 @@ public class Passage : Recordable
             // After the draw, choices holds exactly the offered ones, drawn or always active.
             foreach (Choice choice in choices)
             {
-                if (choice.label == chosenChoice.label)
+                if (chosenChoice != null && choice.label == chosenChoice.label)
                 {
                     html += "\n<li><b>" + choice.label + " [CHOSEN]</b></li>";
                 }

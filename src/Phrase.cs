@@ -128,16 +128,18 @@ public class Phrase
         }
 
         int plural = 0;
-        string end = word.Substring(word.Length - 2);
+        // The plural marker comes before any :tag, so its end is read there.
+        int markerEnd = word.Contains(":") ? word.IndexOf(':') : word.Length;
+        string end = word.Substring(markerEnd - 2, 2);
         if (end == "+?")
         {
             plural = 1;
-            word = word.Substring(0, word.Length - 2);
+            word = word.Remove(markerEnd - 2, 2);
         }
         else if (end[1] == '+')
         {
             plural = 2;
-            word = word.TrimEnd(new char[] { '+' });
+            word = word.Remove(markerEnd - 1, 1);
         }
 
 

@@ -207,6 +207,7 @@ public class JobTests : GameTest
         Assert.All(crossroads.choices, choice => Assert.Contains(choice.label, html));
         Assert.Contains("<b>" + drawn.label + " [CHOSEN]</b>", html);
         Assert.Contains("<h1>Homecoming</h1>", html);
+        Assert.DoesNotContain("[CHOSEN]", new Passage { label = "Crossroads", choices = crossroads.choices }.ToHtml());
 
         Start();
         Do("click Load Story");

@@ -97,6 +97,8 @@ public class RuleTests : GameTest
             Assert.InRange(offered.Length, 4, ChoiceHandler.MAX_CHOICES);
             Assert.DoesNotContain(offered, label => label == "drawn0" || label == "drawn3" || label == "drawn6");
         }
+        // Choices sharing a label take one slot.
+        Assert.Equal(new[] { "same" }, Offered(2, new Choice { label = "same", active = true }, new Choice { label = "same", weight = 1 }));
     }
 
     [Fact]
@@ -120,6 +122,7 @@ public class RuleTests : GameTest
     [InlineData("I saw a [Adjective] [Noun]", "I saw an old apple")]
     [InlineData("the [^Noun]", "The Apple")]
     [InlineData("two [Noun+]", "Two apples")]
+    [InlineData("two [Noun+:Epithet]", "Two apples")]
     [InlineData("we [-Verb], [+Verb], [*Verb]", "We walked, walks, walking")]
     [InlineData("an [Other:X]", "An owl")]
     [InlineData("the [Epithet]", "The Old apple")]

@@ -65,7 +65,7 @@ namespace UnityEngine
     }
 
     // A request for a file:// address, done at once.
-    public class WWW
+    public class WWW : IDisposable
     {
         public readonly string text;
         public readonly bool isDone = true;
@@ -74,6 +74,8 @@ namespace UnityEngine
         {
             text = File.ReadAllText(url.StartsWith("file://") ? url.Substring("file://".Length) : url);
         }
+
+        public void Dispose() { }
     }
 
     public class WaitForSeconds
